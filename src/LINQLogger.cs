@@ -72,6 +72,21 @@ namespace _cyneVo
             }
         }
 
+        /// <summary>
+        /// Text written to the writer goes to the logger at Debug, without its line ends.
+        /// </summary>
+        public override void Write(string value)
+        {
+            value = value?.TrimEnd('\r', '\n');
+            if (!string.IsNullOrEmpty(value))
+                log.Debug(value);
+        }
+
+        public override void Write(char[] buffer, int index, int count)
+        {
+            Write(new string(buffer, index, count));
+        }
+
 
 
 

@@ -1,0 +1,9 @@
+namespace _cyneVo.WS.WebModels
+{
+    /// <summary>
+    /// Body of the ContactDetailsSendEnvelope.
+    /// </summary>
+    public class BodySend
+    {
+    }
+}

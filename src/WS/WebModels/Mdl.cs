@@ -1,0 +1,9 @@
+namespace _cyneVo.WS.WebModels
+{
+    /// <summary>
+    /// Base class of the web models.
+    /// </summary>
+    public class Mdl
+    {
+    }
+}
