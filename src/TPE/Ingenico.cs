@@ -20,6 +20,35 @@ namespace _cyneVo.TPE
         public static void InitSerialPort(string port)
         {
             SerialPort = new SerialPort(port, 9600, Parity.Even, 7, StopBits.One);
+            // Mono's SerialPort never raises DataReceived: there a thread polls the port instead.
+            if (Type.GetType("Mono.Runtime") != null && Poller == null)
+            {
+                Poller = new Thread(PollSerialPort) { IsBackground = true };
+                Poller.Start();
+            }
+        }
+
+        private static Thread Poller;
+
+        private static void PollSerialPort()
+        {
+            while (true)
+            {
+                SerialPort port = SerialPort;
+                try
+                {
+                    if (port.IsOpen && port.BytesToRead > 0)
+                    {
+                        DataReceived(port, null);
+                        continue;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // The port was closed while it was polled.
+                }
+                Thread.Sleep(10);
+            }
         }
 
         public static bool SendTransaction(decimal montant)
