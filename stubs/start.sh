@@ -18,3 +18,5 @@ for i in $(seq 50); do
 done
 /usr/bin/python3 "$STUBS/tpe_terminal.py" "$RUN/tpe1" &
 run_mono() { LD_PRELOAD="$RUN/pty_serial.so" mono "$@"; }
+export CYNEVO_SQL=127.0.0.1,14330 CYNEVO_FTP=127.0.0.1:2121 CYNEVO_FTP_DIR="$RUN/ftp" \
+    CYNEVO_TPE="$RUN/tpe0" CYNEVO_TPE_IDLE="$RUN/idle0"
