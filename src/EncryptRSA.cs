@@ -24,10 +24,12 @@ namespace _cyneVo
         public AsymmetricKeyParameter ReadAsymmetricKeyParameterFromFile(string pemFilename)
         {
 
-            var fileStream = File.OpenText(pemFilename);
-            var pemReader = new PemReader(fileStream);
-            var KeyParameter = (AsymmetricKeyParameter)pemReader.ReadObject();
-            return KeyParameter;
+            using (var fileStream = File.OpenText(pemFilename))
+            {
+                var pemReader = new PemReader(fileStream);
+                var KeyParameter = (AsymmetricKeyParameter)pemReader.ReadObject();
+                return KeyParameter;
+            }
         }
         public AsymmetricCipherKeyPair ReadAsymmetricCipherKeyPairFromFile(string privateKeyFileName)
         {

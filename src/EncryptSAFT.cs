@@ -27,10 +27,12 @@ namespace _cyneVo
         public AsymmetricKeyParameter ReadAsymmetricKeyParameterFromFile(string pemFilename)
         {
 
-            var fileStream = File.OpenText(pemFilename);
-            var pemReader = new PemReader(fileStream);
-            var KeyParameter = (AsymmetricKeyParameter)pemReader.ReadObject();
-            return KeyParameter;
+            using (var fileStream = File.OpenText(pemFilename))
+            {
+                var pemReader = new PemReader(fileStream);
+                var KeyParameter = (AsymmetricKeyParameter)pemReader.ReadObject();
+                return KeyParameter;
+            }
         }
         public AsymmetricCipherKeyPair GetAsymmetricKeyParameter()
         {

@@ -53,20 +53,22 @@ namespace _cyneVo
 
                 byte[] buff = new byte[buffLength];
                 int contentLen;
-                FileStream fs = fileInf.OpenRead();
-                Stream strm = reqFTP.GetRequestStream();
-                contentLen = fs.Read(buff, 0, buffLength);
-
-                // Read returns 0 only at end of file, so the loop stops right after the last,
-                // possibly partial, chunk is written.
-                while (contentLen != 0)
+                using (FileStream fs = fileInf.OpenRead())
+                using (Stream strm = reqFTP.GetRequestStream())
                 {
-                    strm.Write(buff, 0, contentLen);
                     contentLen = fs.Read(buff, 0, buffLength);
-                }
 
-                strm.Close();
-                fs.Close();
+                    // Read returns 0 only at end of file, so the loop stops right after the last,
+                    // possibly partial, chunk is written.
+                    while (contentLen != 0)
+                    {
+                        strm.Write(buff, 0, contentLen);
+                        contentLen = fs.Read(buff, 0, buffLength);
+                    }
+
+                    strm.Close();
+                    fs.Close();
+                }
             }
             catch (Exception ex)
             {

@@ -111,7 +111,7 @@ namespace _cyneVo
 
         /// <summary>
         /// Uses the same formats as NTLog.TraceParameter: null, a quoted string, a DateTime with
-        /// 12-hour hh, space-separated items in braces, or plain ToString.
+        /// 24-hour HH, space-separated items in braces, or plain ToString.
         /// </summary>
         public void TraceParameter(string name, object value)
         {
@@ -131,7 +131,7 @@ namespace _cyneVo
             else if (value is DateTime)
             {
                 string line = value.GetType().ToString();
-                line = name + " : " + line + " = " + ((DateTime)value).ToString("dd/MM/yyyy hh:mm:ss.ffff");
+                line = name + " : " + line + " = " + ((DateTime)value).ToString("dd/MM/yyyy HH:mm:ss.ffff");
                 this.Debug(line);
             }
             else if (value is IEnumerable)
@@ -140,7 +140,7 @@ namespace _cyneVo
                 line = name + " : " + line + " = { ";
                 foreach (var item in (value as IEnumerable))
                 {
-                    line = line + item.ToString() + " ";
+                    line = line + (item ?? "null") + " ";
                 }
                 line = line + "}";
                 this.Debug(line);

@@ -98,8 +98,7 @@ namespace _cyneVo
             else if(value is DateTime)
             {
                 string line = value.GetType().ToString();
-                // hh is the 12-hour clock with no AM/PM marker, so 14:05 prints as 02:05.
-                line = name + " : " + line + " = " + ((DateTime)value).ToString("dd/MM/yyyy hh:mm:ss.ffff");
+                line = name + " : " + line + " = " + ((DateTime)value).ToString("dd/MM/yyyy HH:mm:ss.ffff");
                 this.Debug(line);
             }
             else if(value is IEnumerable)
@@ -110,7 +109,7 @@ namespace _cyneVo
                 line = name + " : " + line + " = { ";
                 foreach (var item in (value as IEnumerable))
                 {
-                    line = line + item.ToString() + " ";
+                    line = line + (item ?? "null") + " ";
                 }
                 line = line + "}";
                 this.Debug(line);
@@ -246,22 +245,23 @@ namespace _cyneVo
         {
             // Every exception in this method is swallowed, so a failing event log never disturbs a
             // caller that is already handling an error.
+            EventLog myLog = null;
             try
             {
                 long maxRegistrySize = 2048;
                 String source = "";
-                EventLog myLog = new EventLog("NT_Exception");
+                myLog = new EventLog("NT_Exception");
 
                 if (exception.Source != null)
                     source = exception.Source;
                 else
                     source = "Source inconnue";
 
-                // A missing source is registered under the log KNT_Exception. Registering sources
+                // A missing source is registered under the log NT_Exception. Registering sources
                 // usually needs administrative rights, and a refusal lands in the empty catch.
                 if (!EventLog.SourceExists(source))
                 {
-                    EventLog.CreateEventSource(source, "KNT_Exception");
+                    EventLog.CreateEventSource(source, "NT_Exception");
 
                     // Sets the NT_Exception log to 2048 KB with OverwriteAsNeeded.
                     myLog.MaximumKilobytes = maxRegistrySize;
@@ -277,6 +277,11 @@ namespace _cyneVo
             catch
             {
 
+            }
+            finally
+            {
+                if (myLog != null)
+                    myLog.Dispose();
             }
         }
 

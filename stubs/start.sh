@@ -1,7 +1,8 @@
 # Sourced by example/run.sh and tests/run.sh: starts on this machine the SQL Server stand-in
 # (tds_server.py, port 14330), a real FTP server (pyftpdlib, port 2121, user cynevo), and two
 # virtual serial pairs from socat, the payment terminal stand-in (tpe_terminal.py) on the first
-# and nothing on the second. Mono is run with the pty_serial.so shim preloaded. All stop on exit.
+# and nothing on the second. Mono is run with the pty_serial.so shim preloaded, and its event log
+# kept in files under $RUN/eventlog. All stop on exit.
 STUBS=$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)
 RUN=/tmp/cyneVo
 rm -rf "$RUN" && mkdir -p "$RUN/db" "$RUN/ftp"
@@ -19,4 +20,4 @@ done
 /usr/bin/python3 "$STUBS/tpe_terminal.py" "$RUN/tpe1" &
 run_mono() { LD_PRELOAD="$RUN/pty_serial.so" mono "$@"; }
 export CYNEVO_SQL=127.0.0.1,14330 CYNEVO_FTP=127.0.0.1:2121 CYNEVO_FTP_DIR="$RUN/ftp" \
-    CYNEVO_TPE="$RUN/tpe0" CYNEVO_TPE_IDLE="$RUN/idle0"
+    CYNEVO_TPE="$RUN/tpe0" CYNEVO_TPE_IDLE="$RUN/idle0" MONO_EVENTLOG_TYPE="local:$RUN/eventlog"

@@ -8,9 +8,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Serialization;
 using _cyneVo;
 using _cyneVo.Bulk;
@@ -196,8 +198,15 @@ public static class Tests
         TextWriter writer = new LINQLogger("linq");
         writer.WriteLine("through a writer");
         writer.Write('x');
+        log.TraceParameter("names", new[] { "a", null, "b" });
+        new LINQLogger("linq").TraceParameter("names", new[] { "a", null, "b" });
+        var failure = new Exception("to the event log") { Source = "cyneVo tests" };
+        // Mono's file event log refuses the size settings, so there only the second call writes.
+        log.TraceExceptionFunctionTime("Job10", failure);
+        log.TraceExceptionFunctionTime("Job10", failure);
+        Check(new EventLog("NT_Exception").Entries.Cast<EventLogEntry>().Any(e => e.Message.Contains("to the event log")), "the exception in the event log");
         string text = File.ReadAllText(LogFile);
-        foreach (var line in new[] { "INFO file info line", "ids : System.Int32[] = { 1 2 }", "DEBUG file 1+2", "item.Name: n", "inner", "DEBUG linq through a writer" + Environment.NewLine })
+        foreach (var line in new[] { "INFO file info line", "ids : System.Int32[] = { 1 2 }", "file names : System.String[] = { a null b }", "linq names : System.String[] = { a null b }", "DEBUG file 1+2", "item.Name: n", "inner", "DEBUG linq through a writer" + Environment.NewLine })
             Check(text.Contains(line), "the log to contain " + line);
         Throws<ArgumentException>(() => NTLog.Configure(""));
     }
@@ -284,6 +293,7 @@ public static class Tests
         Check(File.ReadAllText(LogFile).Contains("montant: 00001234"), "the amount read back");
         Ingenico.InitSerialPort(Environment.GetEnvironmentVariable("CYNEVO_TPE_IDLE"));
         Check(!Ingenico.SendTransaction(1m), "time-out without a terminal");
+        Check(!((System.IO.Ports.SerialPort)typeof(Ingenico).GetField("SerialPort", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).IsOpen, "the port closed after the time-out");
         Ingenico.InitSerialPort("/nonexistent/tty");
         Check(!Ingenico.SendTransaction(1m), "false when the port does not open");
     }
@@ -324,6 +334,29 @@ public static class Tests
         new CopyDatabase(Conn("t3_src"), Conn("t3_dst"), (m, t) => messages.Add(m)).StartTransfer();
         Equal("1,1,3,n", Rows(dst, "select * from Venda"));
         Check(!dst.TableExists("Extra") && messages.Contains("Extra does not exist"), "a missing table logged and skipped");
+    }
+
+    public static void Copy_follows_every_reference_in_one_transaction()
+    {
+        const string tables = "create table A(id INTEGER primary key, b_id INT references B(id));" +
+            "create table B(id INTEGER primary key, a_id INT references A(id));" +
+            "create table C(id INTEGER primary key, a_id INT references A(id), b_id INT references B(id)";
+        var src = new SqlConnection(Conn("t5_src"));
+        src.ExecSQL(tables + "); insert into A values (1,null); insert into B values (1,1); insert into C values (1,1,1)");
+        Equal("A:B;B:A;C:A,B", string.Join(";", src.GetTablesWithRefs().OrderBy(t => t.Name).Select(t => t.Name + ":" + string.Join(",", t.RefIn.Select(r => r.Name)))));
+        var dst = new SqlConnection(Conn("t5_dst"));
+        dst.ExecSQL(tables + ")");
+        new CopyDatabase(Conn("t5_src"), Conn("t5_dst")).StartTransfer();
+        Equal("1,;1,1;1,1,1", Rows(dst, "select * from A") + ";" + Rows(dst, "select * from B") + ";" + Rows(dst, "select * from C"));
+        var noA = new SqlConnection(Conn("t5_noA"));
+        noA.ExecSQL("create table B(id INTEGER primary key, a_id INT); create table C(id INTEGER primary key, a_id INT, b_id INT references B(id))");
+        var messages = new List<string>();
+        new CopyDatabase(Conn("t5_src"), Conn("t5_noA"), (m, t) => messages.Add(m)).StartTransfer();
+        Check(messages.Contains("A does not exist") && Rows(noA, "select * from C") == "1,1,1", "a missing referenced table logged and skipped");
+        var failing = new SqlConnection(Conn("t5_fail"));
+        failing.ExecSQL(tables + ", required INT not null); insert into A values (9,null)");
+        Throws<CopyDatabaseException>(() => new CopyDatabase(Conn("t5_src"), Conn("t5_fail")).StartTransfer());
+        Equal("9,", Rows(failing, "select * from A"));
     }
 
     public static void Copy_and_sql_errors_reach_the_caller()

@@ -325,6 +325,7 @@ namespace _cyneVo.Bulk
                     SqlConnSrc.Open();
                 if (SqlConnDest.State != ConnectionState.Open)
                     SqlConnDest.Open();
+                txn = SqlConnDest.BeginTransaction();
 
                 SWCounterNF.swg.AddLap("Before empty tables");
 
@@ -411,9 +412,9 @@ namespace _cyneVo.Bulk
             {
                 var RefIn = tbl.RefIn[0];
                 var curTD = AllTbls.FirstOrDefault(x => x.Name == RefIn.Name);
+                tbl.RefIn.Remove(RefIn);
                 if (curTD != null)
                     TransferTablesRef(curTD);
-                tbl.RefIn.Remove(RefIn);
             }
             if (tbl.RefIn.Count() == 0)
             {
@@ -421,16 +422,21 @@ namespace _cyneVo.Bulk
                 TblToTransfer oTbl = AllTbls.FirstOrDefault(x => x.Name == tbl.Name);
                 if (oTbl != null)
                 {
-                    try
+                    if (SqlConnDest.TableExists(oTbl.Name))
                     {
-                        CopyTableToDest(oTbl.Name);
+                        try
+                        {
+                            CopyTableToDest(oTbl.Name);
 
+                        }
+                        catch (Exception ex)
+                        {
+                            throw ex;
+                        }
+                        Visited.Add(oTbl.Name);
                     }
-                    catch (Exception ex)
-                    {
-                        throw ex;
-                    }
-                    Visited.Add(oTbl.Name);
+                    else
+                        DoLog(oTbl.Name + " does not exist", ELogType.Debug);
                     AllTbls.Remove(oTbl);
                 }
             }
@@ -473,7 +479,7 @@ namespace _cyneVo.Bulk
                         bulkCopy.BulkCopyTimeout = 120;
                         bulkCopy.BatchSize = 10000;
 
-                        bulkCopy.DestinationTableName = tblName;
+                        bulkCopy.DestinationTableName = "[" + tblName.Replace("]", "]]") + "]";
 
                         bulkCopy.WriteToServer(reader);
                     }
@@ -527,6 +533,7 @@ WHERE TABLE_NAME = @table";
             {
                 using (SqlCommand cmd = new SqlCommand(SQL, sqc))
                 {
+                    cmd.Transaction = SqlUtils.GetTransaction(sqc);
                     cmd.CommandTimeout = 60 * 60;
                     foreach (SqlParameter p in Parameters)
                     {

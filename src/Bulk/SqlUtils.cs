@@ -42,10 +42,10 @@ namespace _cyneVo.Bulk
         public static DataTable GetDataTable(this SqlConnection sqc, string SQL, params SqlParameter[] Parameters)
         {
             var dt = new DataTable();
+            var bcl = sqc.State != ConnectionState.Open;
             try
             {
 
-                var bcl = sqc.State != ConnectionState.Open;
                 if (sqc.State != ConnectionState.Open)
                     sqc.Open();
 
@@ -68,6 +68,8 @@ namespace _cyneVo.Bulk
 
             catch (Exception ex)
             {
+                if (bcl)
+                    sqc.Close();
                 throw ex;
             }
             return dt;
@@ -101,12 +103,12 @@ namespace _cyneVo.Bulk
                         curTD.Name = fkTbl;
                         lstTD.Add(curTD);
                     }
-                    if (curTD.RefIn.Count(f => f.Name == pkTbl) == 0)
-                    {
-                        var tmp = new TblToTransfer();
-                        tmp.Name = pkTbl;
-                        curTD.RefIn.Add(tmp);
-                    }
+                }
+                if (curTD.RefIn.Count(f => f.Name == pkTbl) == 0)
+                {
+                    var tmp = new TblToTransfer();
+                    tmp.Name = pkTbl;
+                    curTD.RefIn.Add(tmp);
                 }
             }
 

@@ -89,6 +89,8 @@ namespace _cyneVo.TPE
                         if (stopWatch.ElapsedMilliseconds > 1000)
                         {
                             WaitForTPE = false;
+                            SerialPort.DataReceived -= DataReceived;
+                            SerialPort.Close();
                             Log5NetLocal.log.Error("[TPE] : le TPE ne répond plus");
                             stopWatch.Stop();
                             return false;
@@ -120,6 +122,8 @@ namespace _cyneVo.TPE
                         if (stopWatch.ElapsedMilliseconds > 1000)
                         {
                             WaitForTPE = false;
+                            SerialPort.DataReceived -= DataReceived;
+                            SerialPort.Close();
                             Log5NetLocal.log.Error("[TPE] : le TPE ne répond plus");
                             stopWatch.Stop();
                             return false;
@@ -144,6 +148,7 @@ namespace _cyneVo.TPE
                 catch (Exception ex)
                 {
                     Log5NetLocal.log.Error("[TPE] : erreur envoi EOT :" + ex);
+                    SerialPort.DataReceived -= DataReceived;
                     SerialPort.Close();
                     return false;
                 }
