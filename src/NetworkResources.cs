@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 
 namespace _cyneVo
 {
-    #region network ennuins
+    #region network enums
 
 
     /// <summary>
