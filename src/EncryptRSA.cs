@@ -27,8 +27,7 @@ namespace _cyneVo
             using (var fileStream = File.OpenText(pemFilename))
             {
                 var pemReader = new PemReader(fileStream);
-                var KeyParameter = (AsymmetricKeyParameter)pemReader.ReadObject();
-                return KeyParameter;
+                return (AsymmetricKeyParameter)pemReader.ReadObject();
             }
         }
         public AsymmetricCipherKeyPair ReadAsymmetricCipherKeyPairFromFile(string privateKeyFileName)
@@ -59,7 +58,7 @@ namespace _cyneVo
             finally
             {
                 if (TR != null)
-                    ((IDisposable)TR).Dispose();
+                    TR.Dispose();
             }
         }
         public void SetKeysFromPrivate(string aKey)
@@ -77,7 +76,7 @@ namespace _cyneVo
             finally
             {
                 if (TR != null)
-                    ((IDisposable)TR).Dispose();
+                    TR.Dispose();
             }
         }
 
@@ -129,11 +128,9 @@ namespace _cyneVo
         }
         public AsymmetricCipherKeyPair GetNewKeys(int strength = 2048)
         {
-            AsymmetricCipherKeyPair keys;
             var generator = new RsaKeyPairGenerator();
             generator.Init(new KeyGenerationParameters(new SecureRandom(), strength));
-            keys = generator.GenerateKeyPair();
-            return keys;
+            return generator.GenerateKeyPair();
         }
         public void CreateKeys()
         {
@@ -158,7 +155,7 @@ namespace _cyneVo
             finally
             {
                 if (TR != null)
-                    ((IDisposable)TR).Dispose();
+                    TR.Dispose();
             }
             return pKey;
         }

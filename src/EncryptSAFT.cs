@@ -20,9 +20,7 @@ namespace _cyneVo
         }
         public string GetEncSignString(string message)
         {
-            string res = SignData(message, this.asmKeyPriv);
-
-            return res;
+            return SignData(message, this.asmKeyPriv);
         }
         public AsymmetricKeyParameter ReadAsymmetricKeyParameterFromFile(string pemFilename)
         {
@@ -30,8 +28,7 @@ namespace _cyneVo
             using (var fileStream = File.OpenText(pemFilename))
             {
                 var pemReader = new PemReader(fileStream);
-                var KeyParameter = (AsymmetricKeyParameter)pemReader.ReadObject();
-                return KeyParameter;
+                return (AsymmetricKeyParameter)pemReader.ReadObject();
             }
         }
         public AsymmetricCipherKeyPair GetAsymmetricKeyParameter()
@@ -119,8 +116,7 @@ namespace _cyneVo
             var signerAlg = Org.BouncyCastle.Security.SignerUtilities.GetSigner("SHA-256withRSA");
             signerAlg.Init(true, key);
             signerAlg.BlockUpdate(data, 0, data.Length);
-            var signedData = signerAlg.GenerateSignature();
-            return signedData;
+            return signerAlg.GenerateSignature();
         }
 
         /// <summary>

@@ -34,7 +34,6 @@ namespace _cyneVo
         {
 
             D result = new D();
-            Type type = src.GetType();
             foreach (var prop in src.GetType().GetProperties())
             {
                 try
@@ -60,12 +59,10 @@ namespace _cyneVo
         {
             StringBuilder bld = new StringBuilder();
 
-            Type type = src.GetType();
             foreach (var prop in src.GetType().GetProperties())
             {
                 try
                 {
-                    string name = prop.Name;
                     bld.AppendLine(prop.Name);
 
                     var target = dest.GetType().GetProperty(prop.Name);
@@ -89,12 +86,10 @@ namespace _cyneVo
         {
             StringBuilder log = new StringBuilder();
 
-            Type type = src.GetType();
             foreach (var prop in src.GetType().GetProperties())
             {
                 try
                 {
-                    string name = prop.Name;
                     log.AppendLine(prop.Name);
 
                     var target = dest.GetType().GetProperty(prop.Name);

@@ -29,8 +29,7 @@ namespace _cyneVo.Bulk
         /// <returns></returns>
         public static bool TableExists(this SqlConnection sqc, String TableName)
         {
-            var ws = GetDBValue<int>(sqc, "SELECT count(*) FROM sysobjects sobjects WHERE sobjects.xtype = 'U' and name= @TableName", new SqlParameter("@TableName", TableName ?? ""));
-            return ws > 0;
+            return GetDBValue<int>(sqc, "SELECT count(*) FROM sysobjects sobjects WHERE sobjects.xtype = 'U' and name= @TableName", new SqlParameter("@TableName", TableName ?? "")) > 0;
         }
 
         /// <summary>
@@ -178,8 +177,7 @@ namespace _cyneVo.Bulk
                 cmd.Transaction = GetTransaction(sqc);
                 cmd.CommandText = sqlText;
                 cmd.Parameters.AddRange(paramList);
-                var value = cmd.ExecuteScalar();
-                return (T)value;
+                return (T)cmd.ExecuteScalar();
             }
         }
 
@@ -200,8 +198,7 @@ namespace _cyneVo.Bulk
                 cmd.CommandText = sqlText;
                 cmd.CommandTimeout = 6 * 60;
                 cmd.Parameters.AddRange(paramList);
-                int nchanges = cmd.ExecuteNonQuery();
-                return nchanges;
+                return cmd.ExecuteNonQuery();
             }
         }
 
@@ -211,8 +208,7 @@ namespace _cyneVo.Bulk
             var transctionProperty = sqlConn.GetType().GetProperty("CurrentTransaction", BindingFlags.Instance | BindingFlags.NonPublic);
             var localTransaction = transctionProperty.GetValue(sqlConn, null);
             var parentTransactionProperty = localTransaction.GetType().GetProperty("Parent", BindingFlags.Instance | BindingFlags.NonPublic);
-            var currentActiveTransaction = (SqlTransaction)parentTransactionProperty.GetValue(localTransaction, null);
-            return currentActiveTransaction;
+            return (SqlTransaction)parentTransactionProperty.GetValue(localTransaction, null);
         }
 
         /// <summary>
@@ -229,8 +225,7 @@ namespace _cyneVo.Bulk
             if (localTransaction == null)
                 return null;
             var parent = localTransaction.GetType().GetProperty("Parent", BindingFlags.Instance | BindingFlags.NonPublic);
-            var currentActiveTransaction = (SqlTransaction)parent.GetValue(localTransaction, null);
-            return currentActiveTransaction;
+            return (SqlTransaction)parent.GetValue(localTransaction, null);
         }
         #endregion
     }
