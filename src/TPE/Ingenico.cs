@@ -268,7 +268,7 @@ namespace _cyneVo.TPE
                 Code = dataSend[i];
                 LRC ^= Code;
             }
-            LRC ^= 0x03;
+            LRC ^= A_ETX;
             return LRC;
         }
 
