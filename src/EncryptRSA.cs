@@ -88,12 +88,12 @@ namespace _cyneVo
                 byte[] inputBytes = utf8encoder.GetBytes(inputMessage);
                 IAsymmetricBlockCipher eng = new RsaEngine();
                 eng.Init(true, PublicKey);
-                var testBytes = eng.ProcessBlock(inputBytes, 0, inputBytes.Length);
+                var cipherBytes = eng.ProcessBlock(inputBytes, 0, inputBytes.Length);
                 string Ret = "";
                 if (IsBase64Url)
-                    Ret = Base64Url.ToBase64ForUrlString(testBytes);
+                    Ret = Base64Url.ToBase64ForUrlString(cipherBytes);
                 else
-                    Ret = Convert.ToBase64String(testBytes);
+                    Ret = Convert.ToBase64String(cipherBytes);
                 return Ret;
             }
             catch (Exception e)
@@ -115,8 +115,8 @@ namespace _cyneVo
                 IAsymmetricBlockCipher eng = new RsaEngine();
                 eng.Init(false, PrivateKey);
                 enc = Base64Url.FromBase64ForUrlString(inputMessage);
-                var testBytes = eng.ProcessBlock(enc, 0, enc.Length);
-                plain = System.Text.Encoding.UTF8.GetString(testBytes);
+                var plainBytes = eng.ProcessBlock(enc, 0, enc.Length);
+                plain = System.Text.Encoding.UTF8.GetString(plainBytes);
                 return plain;
             }
             catch (Exception e)

@@ -55,8 +55,8 @@ namespace _cyneVo
             var cert = CertifP2;
             using (var FS_CertPubKey = new StringReader(cert))
             {
-                var RdrPriv = new PemReader(FS_CertPubKey);
-                var x509Cert = (X509Certificate)RdrPriv.ReadObject();
+                var RdrCert = new PemReader(FS_CertPubKey);
+                var x509Cert = (X509Certificate)RdrCert.ReadObject();
                 pub = x509Cert.GetPublicKey();
             };
             return new AsymmetricCipherKeyPair(pub, prv);

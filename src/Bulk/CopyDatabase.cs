@@ -243,7 +243,7 @@ namespace _cyneVo.Bulk
         /// <summary>
         /// Obtem a connection ou cria de novo
         /// </summary>
-        /// <param name="sqlConnStrDest"></param>
+        /// <param name="GetNew"></param>
         /// <returns></returns>
         private SqlConnection GetSqlConnectionDest(bool GetNew = false)
         {
@@ -462,7 +462,7 @@ namespace _cyneVo.Bulk
                 var sqlCmd = "select * from [" + tblName.Replace("]", "]]") + "]";
                 var cmd = new SqlCommand(sqlCmd, SqlConnSrc);
                 // apenas os campos que exitem em ambas as tabelas
-                var cmon = GetCommonColumns(tblName);
+                var commonColumns = GetCommonColumns(tblName);
 
                 var txn = SqlUtils.GetTransaction(SqlConnDest);
 
@@ -473,7 +473,7 @@ namespace _cyneVo.Bulk
                     {
 
 
-                        foreach (var s in cmon)
+                        foreach (var s in commonColumns)
                             bulkCopy.ColumnMappings.Add(s, s);
 
                         bulkCopy.BulkCopyTimeout = 120;

@@ -23,7 +23,7 @@ namespace _cyneVo.Bulk
         /// <param name="cond"></param>
         public static void EmptyTable(String tbl, SqlConnection sqlConn = null, String cond = "")
         {
-            var sqlConnStrDest = sqlConn != null ? sqlConn : SqlConn;
+            var sqlConnDest = sqlConn != null ? sqlConn : SqlConn;
 
             var sql = "delete from " + tbl;
             if (cond != "")
@@ -33,9 +33,9 @@ namespace _cyneVo.Bulk
                 if (TblDelCond.ContainsKey(tbl.ToLower()))
                     sql = sql + "\r\n WHERE " + TblDelCond[tbl.ToLower()];
             }
-            var cmd = sqlConnStrDest.CreateCommand();
+            var cmd = sqlConnDest.CreateCommand();
             cmd.CommandText = sql;
-            cmd.Transaction = SqlUtils.GetTransaction(sqlConnStrDest);
+            cmd.Transaction = SqlUtils.GetTransaction(sqlConnDest);
             cmd.ExecuteNonQuery();
         }
 
@@ -48,7 +48,7 @@ namespace _cyneVo.Bulk
         /// <param name="Cond"></param>
         public static void EmptyTablesRef(System.Collections.Generic.List<FK_PK> lstRef, String Name, SqlConnection sqlConn, String Cond = "")
         {
-            var sqlConnStrDest = sqlConn != null ? sqlConn : SqlConn;
+            var sqlConnDest = sqlConn != null ? sqlConn : SqlConn;
             try
             {
                 var lstfk = lstRef.Where(f => f.PK_Table == Name).ToList();
@@ -59,11 +59,11 @@ namespace _cyneVo.Bulk
                     {
                         Visited.Add(Ref.FK_Table);
                         lstRef.Remove(Ref);
-                        EmptyTablesRef(lstRef, Ref.FK_Table, sqlConnStrDest);
+                        EmptyTablesRef(lstRef, Ref.FK_Table, sqlConnDest);
                     }
                 }
 
-                EmptyTable(Name, sqlConnStrDest, Cond);
+                EmptyTable(Name, sqlConnDest, Cond);
 
                 lstRef.Where(f => f.PK_Table == Name).ToList().ForEach(f => lstRef.Remove(f));
             }

@@ -205,8 +205,8 @@ namespace _cyneVo.Bulk
         private static SqlTransaction GetTransaction(IDbConnection conn)
         {
             var sqlConn = ConnectionInfo.GetValue(conn, null);
-            var transctionProperty = sqlConn.GetType().GetProperty("CurrentTransaction", BindingFlags.Instance | BindingFlags.NonPublic);
-            var localTransaction = transctionProperty.GetValue(sqlConn, null);
+            var transactionProperty = sqlConn.GetType().GetProperty("CurrentTransaction", BindingFlags.Instance | BindingFlags.NonPublic);
+            var localTransaction = transactionProperty.GetValue(sqlConn, null);
             var parentTransactionProperty = localTransaction.GetType().GetProperty("Parent", BindingFlags.Instance | BindingFlags.NonPublic);
             return (SqlTransaction)parentTransactionProperty.GetValue(localTransaction, null);
         }
